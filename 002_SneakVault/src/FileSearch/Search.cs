@@ -106,7 +106,7 @@ namespace SneakVault.FileSearch
                 {
                     // A template with malformed braces throws a FormatException, which ends the
                     // search through the catch below.
-                    string querry = CreateCustomSearchQuery(Term, customTweak);
+                    string querry = HttpUtility.UrlEncode(CreateCustomSearchQuery(Term, customTweak));
 
                     uris = mGoogleSearch.DoGoogleSearch(querry, offset, out totalResults);
 

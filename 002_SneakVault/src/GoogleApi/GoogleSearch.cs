@@ -1,5 +1,4 @@
 using System;
-using SneakVault.google;
 using System.Windows.Forms;
 using System.Security.Cryptography;
 namespace SneakVault.GoogleApi

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 
 using SneakVault.Logger;
-using SneakVault.TweakLib;
 using SneakVault.BusinessLogic.Settings;
 using SneakVault.UI.Settigns;
 using SneakVault.UI.InternalBrowser;
@@ -364,7 +363,9 @@ namespace SneakVault.UI
             // 
             // toolStripContainer.TopToolStripPanel
             // 
-            this.toolStripContainer.TopToolStripPanel.BackColor = System.Drawing.Color.Transparent;
+            // Mono's ToolStripPanel refuses a transparent background, so there it keeps its own.
+            if (Type.GetType("Mono.Runtime") == null)
+                this.toolStripContainer.TopToolStripPanel.BackColor = System.Drawing.Color.Transparent;
             this.toolStripContainer.TopToolStripPanel.Controls.Add(this.toolStripPrimary);
             this.toolStripContainer.TopToolStripPanel.Controls.Add(this.toolStripSecondary);
             this.toolStripContainer.TopToolStripPanel.Resize += new System.EventHandler(this.toolStripContainer_TopToolStripPanel_Resize);

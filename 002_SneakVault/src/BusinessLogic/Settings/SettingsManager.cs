@@ -6,8 +6,6 @@ using System.Windows.Forms;
 
 using SneakVault.Logger;
 using SneakVault.Properties;
-using SneakVault.Download;
-using SneakVault.VisualComponents;
 using SneakVault.BusinessLogic.CustomTweaks;
 
 namespace SneakVault.BusinessLogic.Settings
