@@ -205,7 +205,7 @@ namespace SneakVault.UI
                         //Get the last Appid for deleting it after installing updates
                         String ManifestAppId=(string)myKey.GetValue("ManifestAppId");
                         //Pass the current exe path so AppStart knows to restart this application
-                        Process.Start(AssemblyFolder + "\\AppStart.exe",
+                        Process.Start(Path.Combine(AssemblyFolder, "AppStart.exe"),
                             string.Format("{0} {1} \"{2}\"",
                             Process.GetCurrentProcess().Id,
                             ManifestAppId,
