@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Configuration;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -18,11 +17,18 @@ namespace SneakVault.Tests
     public class SearchEngineFixture : IDisposable
     {
         public const string Address = "http://127.0.0.1:18089/";
-        private readonly Process mProcess;
+        private Process mProcess;
         private readonly List<string> mRequests = new List<string>();
 
         public SearchEngineFixture()
         {
+            Start();
+        }
+
+        public void Start()
+        {
+            lock (mRequests)
+                mRequests.Clear();
             var info = new ProcessStartInfo("mono", "\"" + Path.Combine(Support.RepoRoot, "stubs/SearchEngine/bin/Debug/net48/SearchEngine.exe") + "\" 18089")
             {
                 UseShellExecute = false,
@@ -43,6 +49,7 @@ namespace SneakVault.Tests
         public void Dispose()
         {
             mProcess.Kill();
+            mProcess.WaitForExit();
         }
     }
 
@@ -133,6 +140,30 @@ namespace SneakVault.Tests
             }
         }
 
+        /// <summary>Shows the panel in a form of its own, as MainWindow hosts it.</summary>
+        public static Form Host(Control panel)
+        {
+            var form = new Form { ClientSize = new System.Drawing.Size(800, 500) };
+            panel.Dock = DockStyle.Fill;
+            form.Controls.Add(panel);
+            form.Show();
+            Application.DoEvents();
+            return form;
+        }
+
+        /// <summary>A server on this machine that takes connections and never answers.</summary>
+        public static System.Net.Sockets.TcpListener SilentServer(int port = 0)
+        {
+            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, port);
+            listener.Start();
+            return listener;
+        }
+
+        public static string AddressOf(System.Net.Sockets.TcpListener listener)
+        {
+            return "http://127.0.0.1:" + ((System.Net.IPEndPoint)listener.LocalEndpoint).Port + "/";
+        }
+
         public static T Find<T>(Control parent, string name) where T : Control
         {
             return (T)parent.Controls.Find(name, true).Single();
@@ -148,15 +179,6 @@ namespace SneakVault.Tests
             var type = owner as Type ?? owner.GetType();
             var method = type.GetMethod(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static);
             return method.Invoke(owner is Type ? null : owner, args);
-        }
-
-        /// <summary>Sets an app setting in the tests' config file and reloads the section.</summary>
-        public static void SetAppSetting(string key, string value)
-        {
-            var config = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
-            config.AppSettings.Settings[key].Value = value;
-            config.Save();
-            ConfigurationManager.RefreshSection("appSettings");
         }
 
         /// <summary>Points the updater configuration beside the program at a manifest.</summary>
