@@ -33,6 +33,9 @@ namespace SneakVault.UI.Settigns
         private Button buttonSaveTweak;
         private Button buttonRemoveTweak;
         private FolderBrowserDialog folderBrowserDialog;
+        private Label labelTweakName;
+        private Label labelTweakDescription;
+        private Label labelTweakCode;
 
         public SettingsUI()
         {
@@ -174,6 +177,9 @@ namespace SneakVault.UI.Settigns
             this.buttonSaveTweak = new System.Windows.Forms.Button();
             this.buttonRemoveTweak = new System.Windows.Forms.Button();
             this.folderBrowserDialog = new System.Windows.Forms.FolderBrowserDialog();
+            this.labelTweakName = new System.Windows.Forms.Label();
+            this.labelTweakDescription = new System.Windows.Forms.Label();
+            this.labelTweakCode = new System.Windows.Forms.Label();
             this.SuspendLayout();
             // 
             // textBoxIncomingFolder
@@ -214,33 +220,54 @@ namespace SneakVault.UI.Settigns
             this.listBoxTweaks.Size = new System.Drawing.Size(150, 134);
             this.listBoxTweaks.SelectedIndexChanged += new System.EventHandler(this.listBoxTweaks_SelectedIndexChanged);
             // 
+            // labelTweakName
+            // 
+            this.labelTweakName.Location = new System.Drawing.Point(159, 58);
+            this.labelTweakName.Name = "labelTweakName";
+            this.labelTweakName.Size = new System.Drawing.Size(100, 20);
+            this.labelTweakName.Text = "Name";
+            // 
             // textBoxTweakName
             // 
-            this.textBoxTweakName.Location = new System.Drawing.Point(159, 55);
+            this.textBoxTweakName.Location = new System.Drawing.Point(259, 55);
             this.textBoxTweakName.Name = "textBoxTweakName";
             this.textBoxTweakName.Size = new System.Drawing.Size(170, 20);
             // 
+            // labelTweakDescription
+            // 
+            this.labelTweakDescription.Location = new System.Drawing.Point(159, 84);
+            this.labelTweakDescription.Name = "labelTweakDescription";
+            this.labelTweakDescription.Size = new System.Drawing.Size(100, 20);
+            this.labelTweakDescription.Text = "Description";
+            // 
             // textBoxTweakDescription
             // 
-            this.textBoxTweakDescription.Location = new System.Drawing.Point(159, 81);
+            this.textBoxTweakDescription.Location = new System.Drawing.Point(259, 81);
             this.textBoxTweakDescription.Name = "textBoxTweakDescription";
             this.textBoxTweakDescription.Size = new System.Drawing.Size(170, 20);
             // 
+            // labelTweakCode
+            // 
+            this.labelTweakCode.Location = new System.Drawing.Point(159, 110);
+            this.labelTweakCode.Name = "labelTweakCode";
+            this.labelTweakCode.Size = new System.Drawing.Size(100, 20);
+            this.labelTweakCode.Text = "Code ({0} = term)";
+            // 
             // textBoxTweakCode
             // 
-            this.textBoxTweakCode.Location = new System.Drawing.Point(159, 107);
+            this.textBoxTweakCode.Location = new System.Drawing.Point(259, 107);
             this.textBoxTweakCode.Name = "textBoxTweakCode";
             this.textBoxTweakCode.Size = new System.Drawing.Size(170, 20);
             // 
             // extenstionsEditor
             // 
-            this.extenstionsEditor.Location = new System.Drawing.Point(335, 55);
+            this.extenstionsEditor.Location = new System.Drawing.Point(435, 55);
             this.extenstionsEditor.Name = "extenstionsEditor";
             this.extenstionsEditor.ExstensionsChangedEvent += new SneakVault.UI.Settigns.ExtenstionsEditor.ExstensionsChangedEventHandler(this.extenstionsEditor_ExstensionsChangedEvent);
             // 
             // buttonNewTweak
             // 
-            this.buttonNewTweak.Location = new System.Drawing.Point(159, 166);
+            this.buttonNewTweak.Location = new System.Drawing.Point(259, 166);
             this.buttonNewTweak.Name = "buttonNewTweak";
             this.buttonNewTweak.Size = new System.Drawing.Size(55, 23);
             this.buttonNewTweak.Text = "New";
@@ -248,7 +275,7 @@ namespace SneakVault.UI.Settigns
             // 
             // buttonSaveTweak
             // 
-            this.buttonSaveTweak.Location = new System.Drawing.Point(216, 166);
+            this.buttonSaveTweak.Location = new System.Drawing.Point(316, 166);
             this.buttonSaveTweak.Name = "buttonSaveTweak";
             this.buttonSaveTweak.Size = new System.Drawing.Size(55, 23);
             this.buttonSaveTweak.Text = "Save";
@@ -256,7 +283,7 @@ namespace SneakVault.UI.Settigns
             // 
             // buttonRemoveTweak
             // 
-            this.buttonRemoveTweak.Location = new System.Drawing.Point(273, 166);
+            this.buttonRemoveTweak.Location = new System.Drawing.Point(373, 166);
             this.buttonRemoveTweak.Name = "buttonRemoveTweak";
             this.buttonRemoveTweak.Size = new System.Drawing.Size(56, 23);
             this.buttonRemoveTweak.Text = "Remove";
@@ -270,10 +297,10 @@ namespace SneakVault.UI.Settigns
             // 
             this.Controls.AddRange(new System.Windows.Forms.Control[] {
             this.textBoxIncomingFolder, this.buttonBrowseFolder, this.linkLabelOpenFolder, this.checkBoxInternalBrowser,
-            this.listBoxTweaks, this.textBoxTweakName, this.textBoxTweakDescription, this.textBoxTweakCode,
+            this.listBoxTweaks, this.labelTweakName, this.labelTweakDescription, this.labelTweakCode, this.textBoxTweakName, this.textBoxTweakDescription, this.textBoxTweakCode,
             this.extenstionsEditor, this.buttonNewTweak, this.buttonSaveTweak, this.buttonRemoveTweak});
             this.Name = "SettingsUI";
-            this.Size = new System.Drawing.Size(530, 195);
+            this.Size = new System.Drawing.Size(630, 195);
             this.ResumeLayout(false);
             this.PerformLayout();
         }
