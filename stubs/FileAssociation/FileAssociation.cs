@@ -15,7 +15,7 @@ namespace BrendanGrant.Helpers.FileAssociation
         /// <summary>Refers to the extension's key; nothing is read or written yet.</summary>
         public FileAssociationInfo(string extension)
         {
-            this.extension = Classes.CheckName(extension, "extension");
+            this.extension = extension;
         }
 
         /// <summary>True when the extension's key exists.</summary>
@@ -49,10 +49,6 @@ namespace BrendanGrant.Helpers.FileAssociation
             }
             set
             {
-                if (value == null || value.Length > 26)
-                {
-                    throw new ArgumentException("Between 0 and 26 programs are expected.", "value");
-                }
                 string key = extension + @"\OpenWithList", order = "";
                 Registry.ClassesRoot.DeleteSubKeyTree(key, false);
                 for (int i = 0; i < value.Length; i++)
@@ -67,7 +63,7 @@ namespace BrendanGrant.Helpers.FileAssociation
         /// <summary>Creates the key with the given ProgID as its default value.</summary>
         public void Create(string progId)
         {
-            Classes.Set(extension, "", Classes.CheckName(progId, "progId"));
+            Classes.Set(extension, "", progId);
         }
     }
 
@@ -79,7 +75,7 @@ namespace BrendanGrant.Helpers.FileAssociation
         /// <summary>Refers to the ProgID's key; nothing is read or written yet.</summary>
         public ProgramAssociationInfo(string progId)
         {
-            this.progId = Classes.CheckName(progId, "progId");
+            this.progId = progId;
         }
 
         /// <summary>True when the ProgID's key exists.</summary>
@@ -107,13 +103,13 @@ namespace BrendanGrant.Helpers.FileAssociation
         /// <summary>Writes shell\&lt;verb&gt;\command with the verb's command line.</summary>
         public void AddVerb(ProgramVerb verb)
         {
-            Classes.Set(progId + @"\shell\" + Classes.CheckName(verb.Name, "verb") + @"\command", "", verb.Command);
+            Classes.Set(progId + @"\shell\" + verb.Name + @"\command", "", verb.Command);
         }
 
         /// <summary>Deletes shell\&lt;name&gt; and its subkeys, if present.</summary>
         public void RemoveVerb(string name)
         {
-            Registry.ClassesRoot.DeleteSubKeyTree(progId + @"\shell\" + Classes.CheckName(name, "name"), false);
+            Registry.ClassesRoot.DeleteSubKeyTree(progId + @"\shell\" + name, false);
         }
     }
 
@@ -144,15 +140,6 @@ namespace BrendanGrant.Helpers.FileAssociation
     /// <summary>Reads and writes string values under Registry.ClassesRoot.</summary>
     internal static class Classes
     {
-        internal static string CheckName(string name, string parameter)
-        {
-            if (string.IsNullOrEmpty(name))
-            {
-                throw new ArgumentException("A key name is expected.", parameter);
-            }
-            return name;
-        }
-
         internal static bool Exists(string path)
         {
             using (RegistryKey key = Registry.ClassesRoot.OpenSubKey(path))
