@@ -39,6 +39,10 @@ namespace SneakVault.Tests
             var settings = new SettingsUI();
             Assert.Equal(folder, Support.Find<TextBox>(settings, "textBoxIncomingFolder").Text);
             Assert.False(Support.Find<CheckBox>(settings, "checkBoxInternalBrowser").Checked);
+            Uri browsed = null;
+            settings.BrowseUrlEvent += uri => browsed = uri;
+            Support.Call(settings, "linkLabelOpenFolder_LinkClicked", null, null);
+            Assert.Equal(new Uri(folder), browsed);
 
             var downloads = new DownloadUI();
             using (Support.Host(downloads))
