@@ -100,6 +100,8 @@ namespace SneakVault.UI
 
             //Set locations of each toolstrip for overlaping prevention
             toolStripPrimary.Location = new System.Drawing.Point(3, 0);
+            // Mono lays out the last buttons over the first ones until the strip is laid out again.
+            toolStripPrimary.PerformLayout();
             // The secondary strip sits 3 pixels right of the primary one, e.g. primary at X 3 and
             // width 127 puts it at X 133.
             if (toolStripSecondary != null)
