@@ -61,6 +61,14 @@ namespace SneakVault.UI
                 comboBoxTweaks.SelectedIndex = 0;
         }
 
+        protected override void Dispose(bool disposing)
+        {
+            // The tweak list event is static, so a disposed panel must leave it.
+            if (disposing)
+                TweaksManager.TweakListChangedEvent -= new TweaksManager.TweakListChangedEventHandler(TweaksManager_TweakListChangedEvent);
+            base.Dispose(disposing);
+        }
+
         private void TweaksManager_TweakListChangedEvent()
         {
             if (InvokeRequired)
