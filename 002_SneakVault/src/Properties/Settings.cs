@@ -3,7 +3,7 @@ using System.Configuration;
 namespace SneakVault.Properties
 {
     /// <summary>
-    /// The user's settings, kept per user by the settings provider; defaults come from App.config.
+    /// The user's settings, kept per user by the settings provider; defaults come from the attributes below.
     /// </summary>
     internal sealed class Settings : ApplicationSettingsBase
     {
