@@ -40,6 +40,29 @@ namespace SneakVault.Tests
         }
 
         [Fact]
+        public void CloseAnsweredNoKeepsTheWindowAndMinimizeHidesItToTheTrayUntilOpenedAgain()
+        {
+            using (var ui = new MainUI())
+            {
+                ui.Show();
+                var dialogs = Support.CloseDialogs(() => Support.Send(ui, 0x112, 0xF060));
+                Assert.Single(dialogs, d => d.StartsWith("Please confirm"));
+                Support.Send(ui, 0x10); // the WM_CLOSE that Mono sends after SC_CLOSE
+                Assert.True(ui.Visible);
+
+                Support.Send(ui, 0x112, 0xF020);
+                Assert.False(ui.Visible);
+                Support.Field<ToolStripMenuItem>(ui, "openSneakVaultToolStripMenuItem").PerformClick();
+                Assert.True(ui.Visible);
+                Support.Send(ui, 0x112, 0xF020);
+                Assert.False(ui.Visible);
+                Support.Call(ui, "notifyIcon_MouseDoubleClick", null, null);
+                Assert.True(ui.Visible);
+                Assert.True(ui.ShowInTaskbar);
+            }
+        }
+
+        [Fact]
         public void StartWritesTheSneakFileAssociation()
         {
             Registry.ClassesRoot.DeleteSubKeyTree(".sneak", false);

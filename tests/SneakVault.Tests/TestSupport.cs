@@ -164,6 +164,12 @@ namespace SneakVault.Tests
             return "http://127.0.0.1:" + ((System.Net.IPEndPoint)listener.LocalEndpoint).Port + "/";
         }
 
+        /// <summary>Hands a window message to the form's own WndProc, as the message loop does.</summary>
+        public static void Send(Form form, int msg, int wParam = 0)
+        {
+            Call(form, "WndProc", Message.Create(form.Handle, msg, (IntPtr)wParam, IntPtr.Zero));
+        }
+
         public static T Find<T>(Control parent, string name) where T : Control
         {
             return (T)parent.Controls.Find(name, true).Single();

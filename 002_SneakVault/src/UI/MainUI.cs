@@ -30,6 +30,11 @@ namespace SneakVault.UI
         /// </summary>
         private FormWindowState mLastFormWindowState;
         private Image mBackGroundImage = null;
+        /// <summary>
+        /// Set when the close is answered No under Mono, whose X11 driver sends WM_CLOSE after
+        /// SC_CLOSE even when SC_CLOSE was swallowed.
+        /// </summary>
+        private bool mCloseRefused;
 
         private MainWindow mainWindow1;
         private NotifyIcon notifyIcon;
@@ -298,6 +303,11 @@ namespace SneakVault.UI
         /// <param name="m"></param>
         protected override void WndProc(ref Message m)
         {
+            if (m.Msg == 0x10 && mCloseRefused) // WM_CLOSE after a refused close
+            {
+                mCloseRefused = false;
+                return;
+            }
 
             // OPEN FILE request
             if (m.Msg == SharedRoutines.HWND_OPENFILE)
@@ -349,14 +359,19 @@ namespace SneakVault.UI
                         break;
                     case 0xF060: // close button pressed
                         DialogResult diaRes = SharedRoutines.RaiseYesNoDialog("Please confirm", "Are you sure you want to quit?");
+                        bool mono = Type.GetType("Mono.Runtime") != null;
                         if (diaRes == DialogResult.Yes)
                         {
+                            // Under Mono, Exit hangs while the tray icon is shown.
+                            if (mono)
+                                notifyIcon.Visible = false;
                             System.Environment.Exit(0);
                         }
                         else
                         {
                             // Returning before base.WndProc swallows SC_CLOSE, so answering No
                             // keeps the window open.
+                            mCloseRefused = mono;
                             return;
                         }
                         break;
