@@ -171,7 +171,7 @@ namespace SneakVault.Tests
                 using (var ui = new MainUI())
                 {
                     var dialogs = Support.CloseDialogs(() => { }, seen => seen.Any(d => d.StartsWith("New updates !!")));
-                    Assert.True(Support.WaitFor(() => id.Equals(Registry.LocalMachine.OpenSubKey(@"Software\SneakVault").GetValue("ManifestAppId"))));
+                    Assert.True(Support.WaitFor(() => id.Equals(Registry.LocalMachine.OpenSubKey(@"Software\SneakVault")?.GetValue("ManifestAppId"))));
                     Assert.Equal("True", Registry.LocalMachine.OpenSubKey(@"Software\SneakVault").GetValue("NewUpdates"));
                 }
 

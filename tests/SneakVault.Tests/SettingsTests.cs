@@ -2,10 +2,12 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using Microsoft.Win32;
 using SneakVault.BusinessLogic.CustomTweaks;
 using SneakVault.BusinessLogic.Settings;
 using SneakVault.UI;
 using SneakVault.UI.Settigns;
+using SneakVault.Util;
 using Xunit;
 
 namespace SneakVault.Tests
@@ -110,6 +112,24 @@ namespace SneakVault.Tests
             var dialogs = Support.CloseDialogs(() => new MainUI(bad).Dispose());
             Assert.Single(dialogs, d => d.StartsWith("Invalid tweak"));
             Assert.Single(SavedTweaks());
+        }
+
+        [Fact]
+        public void AnOpenFileMessageAddsTheTweakFileNamedInTheRegistryAndShowsTheWindow()
+        {
+            new TweaksManager().SaveTweakList(new Tweaks());
+            string sneak = Path.Combine(Support.NewFolder(), "music.sneak");
+            File.WriteAllText(sneak, new CustomTweak("Music", "Albums", "intitle:index.of \"{0}\" (flac)", new[] { ".flac" }).ToXml());
+            Registry.LocalMachine.CreateSubKey(@"Software\SneakVault").SetValue("Temp", sneak);
+            using (var ui = new MainUI())
+            {
+                ui.Show();
+                Support.Send(ui, 0x112, 0xF020); // hidden in the tray
+                Support.Send(ui, SharedRoutines.HWND_OPENFILE);
+
+                Assert.True(ui.Visible);
+                Assert.Equal("Music", Assert.Single(SavedTweaks()).TweakName);
+            }
         }
     }
 }
