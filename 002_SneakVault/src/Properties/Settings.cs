@@ -3,7 +3,8 @@ using System.Configuration;
 namespace SneakVault.Properties
 {
     /// <summary>
-    /// The user's settings, kept per user by the settings provider; defaults come from the attributes below.
+    /// The user's settings, kept per user by the settings provider; defaults come from the
+    /// attributes below.
     /// </summary>
     internal sealed class Settings : ApplicationSettingsBase
     {

@@ -359,11 +359,10 @@ namespace SneakVault.UI
                         break;
                     case 0xF060: // close button pressed
                         DialogResult diaRes = SharedRoutines.RaiseYesNoDialog("Please confirm", "Are you sure you want to quit?");
-                        bool mono = Type.GetType("Mono.Runtime") != null;
                         if (diaRes == DialogResult.Yes)
                         {
                             // Under Mono, Exit hangs while the tray icon is shown.
-                            if (mono)
+                            if (SharedRoutines.IsMono)
                                 notifyIcon.Visible = false;
                             System.Environment.Exit(0);
                         }
@@ -371,7 +370,7 @@ namespace SneakVault.UI
                         {
                             // Returning before base.WndProc swallows SC_CLOSE, so answering No
                             // keeps the window open.
-                            mCloseRefused = mono;
+                            mCloseRefused = SharedRoutines.IsMono;
                             return;
                         }
                         break;

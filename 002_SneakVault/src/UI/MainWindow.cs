@@ -5,6 +5,7 @@ using SneakVault.Logger;
 using SneakVault.BusinessLogic.Settings;
 using SneakVault.UI.Settigns;
 using SneakVault.UI.InternalBrowser;
+using SneakVault.Util;
 
 using System.IO;
 using System.Reflection;
@@ -366,7 +367,7 @@ namespace SneakVault.UI
             // toolStripContainer.TopToolStripPanel
             // 
             // Mono's ToolStripPanel refuses a transparent background, so there it keeps its own.
-            if (Type.GetType("Mono.Runtime") == null)
+            if (!SharedRoutines.IsMono)
                 this.toolStripContainer.TopToolStripPanel.BackColor = System.Drawing.Color.Transparent;
             this.toolStripContainer.TopToolStripPanel.Controls.Add(this.toolStripPrimary);
             this.toolStripContainer.TopToolStripPanel.Controls.Add(this.toolStripSecondary);

@@ -17,6 +17,11 @@ namespace SneakVault.Util
         /// </summary>
         public const int HWND_OPENFILE = 0x8001;
 
+        /// <summary>
+        /// True under Mono, whose Windows Forms differs from Windows' in a few places.
+        /// </summary>
+        public static readonly bool IsMono = Type.GetType("Mono.Runtime") != null;
+
         private const string MAIN_WINDOW_TITLE = "Sneak Vault: File search powered by Google";
 
         [DllImport("user32.dll", CharSet = CharSet.Auto)]
