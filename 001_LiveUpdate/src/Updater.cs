@@ -81,7 +81,6 @@ namespace LiveUpdate
         this.mUpdater = ApplicationUpdaterManager.GetUpdater();
         // Any failure here is swallowed, leaving mUpdater null and mUpdateInterval 0, so later
         // checks fail inside CheckAndUpdate and surface through the internal error event.
-        this.mUpdater.ResumePendingUpdates();
         this.mUpdater.DownloadStarted += new DownloadStartedEventHandler(this.updater_DownloadStarted);
         this.mUpdater.DownloadProgress += new DownloadProgressEventHandler(this.updater_DownloadProgress);
         this.mUpdater.DownloadCompleted += new DownloadCompletedEventHandler(this.updater_DownloadCompleted);
@@ -91,6 +90,8 @@ namespace LiveUpdate
         this.mUpdater.ActivationInitializationAborted += new ActivationInitializationAbortedEventHandler(this.updater_ActivationInitializationAborted);
         this.mUpdater.ActivationError += new ActivationErrorEventHandler(this.updater_ActivationError);
         this.mUpdater.ActivationCompleted += new ActivationCompletedEventHandler(this.updater_ActivationCompleted);
+        // Resumed after the handlers are attached, so a failure here leaves them in place.
+        this.mUpdater.ResumePendingUpdates();
       }
       catch(Exception)
       {
@@ -100,7 +101,9 @@ namespace LiveUpdate
 
     public void Start()
     {
-      // Runs on a pool thread so the caller returns at once.
+      // Clears an earlier Stop, so updating resumes. Runs on a pool thread so the caller returns
+      // at once.
+      this.mAbort = false;
       ThreadPool.QueueUserWorkItem(new WaitCallback(this.StartAsync));
     }
 
@@ -174,11 +177,11 @@ namespace LiveUpdate
                 remoteManifest.Apply = true;
 
               // Downloads synchronously with a five minute timeout; updater_DownloadCompleted
-              // counts each finished manifest meanwhile.
+              // counts each finished manifest meanwhile, from zero in every check.
+              this.mDownloadedManifests = 0;
               mUpdater.Download(remoteManifests, TimeSpan.FromMinutes(5));
               
-              // Activates only if every manifest completed; after a partial download the count is
-              // kept, not reset.
+              // Activates only if every manifest completed.
               if (this.mDownloadedManifests == remoteManifests.Length)
               {
                 try

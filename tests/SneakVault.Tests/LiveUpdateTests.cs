@@ -72,13 +72,38 @@ namespace SneakVault.Tests
         }
 
         [Fact]
-        public void AnUnreachableManifestLocationRaisesTheInternalError()
+        public void AManifestThatFailedIsActivatedWithTheOthersOnceALaterCheckFetchesIt()
+        {
+            string first = "SV-" + Guid.NewGuid().ToString("N");
+            string uri = Support.WriteManifest(first, "readme.txt");
+            string document = new Uri(uri).LocalPath;
+            File.WriteAllText(document, File.ReadAllText(document).Replace("</manifests>",
+                "<manifest id=\"SV-" + Guid.NewGuid().ToString("N") + "\" source=\"files/\"><file name=\"later.txt\" /></manifest></manifests>"));
+            StartUpdater(uri);
+            Assert.True(Support.WaitFor(() => { lock (mDownloads) return mDownloads.Contains(DownloadState.DownloadError); }));
+            Assert.True(Support.WaitFor(() => !Support.Field<bool>(mUpdater, "mWorking")));
+            Assert.Null(mWaitedFor);
+
+            File.WriteAllBytes(Path.Combine(Path.GetDirectoryName(document), "files", "later.txt"), new byte[100]);
+            Support.Call(mUpdater, "CheckAndUpdate", new object[] { null }); // the timer's next check
+
+            Assert.Equal(first, mWaitedFor);
+        }
+
+        [Fact]
+        public void AnUnreachableManifestLocationRaisesTheInternalErrorAgainAfterAStopAndStart()
         {
             StartUpdater("http://127.0.0.1:1/manifest.xml");
 
             Assert.True(Support.WaitFor(() => mErrors.Count > 0));
             lock (mDownloads)
                 Assert.Empty(mDownloads);
+
+            mUpdater.Stop();
+            Assert.True(Support.WaitFor(() => !Support.Field<bool>(mUpdater, "mWorking")));
+            int errors = mErrors.Count;
+            mUpdater.Start();
+            Assert.True(Support.WaitFor(() => mErrors.Count > errors), "no check after the start");
         }
     }
 }
