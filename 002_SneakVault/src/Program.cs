@@ -100,11 +100,13 @@ namespace SneakVault
             try
             {
                 // The argument is written and flushed before the running copy is notified, so the
-                // value is already in place when the notification arrives.
-                RegistryKey key = Registry.LocalMachine.CreateSubKey(@"Software\SneakVault");
+                // value is already in place when the notification arrives. It goes under the user's
+                // own key, which a user without administrator rights may write.
+                RegistryKey key = Registry.CurrentUser.CreateSubKey(@"Software\SneakVault");
                 //set a temp value
                 key.SetValue("Temp", Msg);
                 key.Flush();
+                key.Close();
                 SharedRoutines.SendMessageToOtherInstance();
 
             }

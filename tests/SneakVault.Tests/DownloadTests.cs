@@ -62,18 +62,23 @@ namespace SneakVault.Tests
         }
 
         [Fact]
-        public void ANameLeadingOutOfTheIncomingFolderFails()
+        public void ANameLeadingOutOfTheIncomingFolderOrAnErrorFromTheServerFails()
         {
             string folder = Support.NewFolder();
             SettingsManager.DefaultInstance.IncomingFolder = Path.Combine(folder, "incoming");
             var ui = new DownloadUI();
             using (Support.Host(ui))
             {
+                var rows = Support.Field<TableModel>(ui, "tableModel1").Rows;
                 ui.DownloadFile("../escaped.mp3", Sample("music/jazz/take_five.mp3"));
 
-                Assert.Equal("Failed", Support.Field<TableModel>(ui, "tableModel1").Rows[0].Cells[Status].Text);
+                Assert.Equal("Failed", rows[0].Cells[Status].Text);
                 Support.WaitFor(() => false, 500);
                 Assert.False(File.Exists(Path.Combine(folder, "escaped.mp3")));
+
+                ui.DownloadFile("gone.mp3", Sample("music/jazz/gone.mp3"));
+                Support.WaitFor(() => rows[1].Cells[Status].Text != "Connecting");
+                Assert.Equal("Failed", rows[1].Cells[Status].Text);
             }
         }
 

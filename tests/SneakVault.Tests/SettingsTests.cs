@@ -93,6 +93,20 @@ namespace SneakVault.Tests
         }
 
         [Fact]
+        public void AnExtensionsEditorWithNoListenerStillAddsAndRemoves()
+        {
+            var editor = new ExtenstionsEditor();
+            using (Support.Host(editor))
+            {
+                Support.Find<TextBox>(editor, "textBoxExtension").Text = "avi";
+                Support.Find<Button>(editor, "buttonAddExtension").PerformClick();
+                Assert.Equal(new[] { ".avi" }, editor.Extensions);
+                Support.Find<Button>(editor, "buttonRemoveExtension").PerformClick();
+                Assert.Empty(editor.Extensions);
+            }
+        }
+
+        [Fact]
         public void StartingWithASneakFileAddsItsTweakOnceAndRejectsAFileThatIsNoTweak()
         {
             new TweaksManager().SaveTweakList(new Tweaks());
@@ -120,7 +134,7 @@ namespace SneakVault.Tests
             new TweaksManager().SaveTweakList(new Tweaks());
             string sneak = Path.Combine(Support.NewFolder(), "music.sneak");
             File.WriteAllText(sneak, new CustomTweak("Music", "Albums", "intitle:index.of \"{0}\" (flac)", new[] { ".flac" }).ToXml());
-            Registry.LocalMachine.CreateSubKey(@"Software\SneakVault").SetValue("Temp", sneak);
+            Registry.CurrentUser.CreateSubKey(@"Software\SneakVault").SetValue("Temp", sneak);
             using (var ui = new MainUI())
             {
                 ui.Show();

@@ -26,6 +26,8 @@ namespace SneakVault.GoogleApi
             		{
                 		try
                 		{
+					  // Each attempt starts from an empty list, so a retry adds no link twice.
+					  searchResults.Clear();
 					  // Asks for a page of ten results beginning at Start.
 					  GoogleSearchResult result = mGoogleSearch.doGoogleSearch(GoogleSearchApi.KEY, SearchQuery, Start, 10, false, "", false, "", "", "");
 		

@@ -202,8 +202,8 @@ namespace SneakVault.UI
         {
           DownloadInfo downloadInfo = (DownloadInfo)e.UserState;
           Row currentLine = downloadInfo.Line;
-          // A download cancelled through the abort action is shown as Failed.
-          if (e.Cancelled)
+          // A download cancelled through the abort action, or ended by an error, is shown as Failed.
+          if (e.Cancelled || e.Error != null)
           {
             currentLine.Cells[(int)ColumnNames.Status].Text = "" + Status.Failed;
           }
@@ -234,8 +234,10 @@ namespace SneakVault.UI
             foreach (int i in items)
             {
               Row select = tableModel1.Rows[i];
+              // A row that failed before its download started holds no WebClient.
               var wc = (WebClient)select.Tag;
-              wc.CancelAsync();
+              if (wc != null)
+                wc.CancelAsync();
             }
           }
         }
@@ -330,7 +332,9 @@ namespace SneakVault.UI
               Uri uri = (Uri)select.Cells[(int)ColumnNames.WebLocation].Data;
               if (uri != null)
               {
-                var readyUri = uri.AbsoluteUri.Replace(uri.Segments[uri.Segments.Length -1], "");
+                // Only the last segment is cut, even when its text occurs earlier in the address.
+                var path = uri.GetLeftPart(UriPartial.Path);
+                var readyUri = path.Substring(0, path.Length - uri.Segments[uri.Segments.Length -1].Length);
                 this.FireBrowseUrlEvent(new Uri(readyUri));
               }
           }

@@ -113,7 +113,10 @@ namespace SneakVault.UI
         private void MainUI_Resize(object sender, EventArgs e)
         {
             // A minimized window can have a 0 by 0 client area. Creating the bitmap then fails,
-            // null is cached, and Paint tries again on its next draw.
+            // null is cached, and Paint tries again on its next draw. The old bitmap is released
+            // first.
+            if (mBackGroundImage != null)
+                mBackGroundImage.Dispose();
             mBackGroundImage = FixedSize4(Resources.bg1, ClientRectangle.Width, ClientRectangle.Height);
         }
 
@@ -155,6 +158,7 @@ namespace SneakVault.UI
                                   Resources.bg1.Width,
                                   Resources.bg1.Height,
                                   System.Drawing.GraphicsUnit.Pixel);
+                grPhoto.Dispose();
             }
             catch (Exception ex)
             {
@@ -237,6 +241,7 @@ namespace SneakVault.UI
                 if (myKey != null)
                 {
                     myKey.Flush();
+                    myKey.Close();
                 }
             }
         }
@@ -253,6 +258,7 @@ namespace SneakVault.UI
                 RegistryKey myKey = Registry.LocalMachine.CreateSubKey(@"Software\SneakVault");
                 myKey.SetValue("NewUpdates", value);
                 myKey.Flush();
+                myKey.Close();
             }
             catch (Exception ex)
             {
@@ -275,6 +281,7 @@ namespace SneakVault.UI
                 RegistryKey myKey = Registry.LocalMachine.CreateSubKey(@"Software\SneakVault");
                 myKey.SetValue("ManifestAppId", ManifestAppId);
                 myKey.Flush();
+                myKey.Close();
             }
             catch (Exception ex)
             {
@@ -316,8 +323,8 @@ namespace SneakVault.UI
                 try
                 {
                     // The message carries no path. The file to open is read from the Temp value
-                    // under HKLM\Software\SneakVault.
-                    myKey = Registry.LocalMachine.OpenSubKey(@"Software\SneakVault");
+                    // under HKCU\Software\SneakVault.
+                    myKey = Registry.CurrentUser.OpenSubKey(@"Software\SneakVault");
                     if (myKey != null)
                     {
                         string TemporaryFileName = Convert.ToString(myKey.GetValue("Temp"));
@@ -337,6 +344,7 @@ namespace SneakVault.UI
                     if (myKey != null)
                     {
                         myKey.Flush();
+                        myKey.Close();
                     }
                 }
             }
@@ -361,9 +369,11 @@ namespace SneakVault.UI
                         DialogResult diaRes = SharedRoutines.RaiseYesNoDialog("Please confirm", "Are you sure you want to quit?");
                         if (diaRes == DialogResult.Yes)
                         {
-                            // Under Mono, Exit hangs while the tray icon is shown.
+                            // Under Mono, Exit hangs while the tray icon is shown. Disposing it
+                            // takes it out of the tray, so no stale icon stays there.
                             if (SharedRoutines.IsMono)
                                 notifyIcon.Visible = false;
+                            notifyIcon.Dispose();
                             System.Environment.Exit(0);
                         }
                         else

@@ -142,13 +142,14 @@ namespace SneakVault.UI
             try
             {
                 // The file's text, not its path, is handed to the settings panel; read errors are
-                // swallowed.
+                // shown to the user.
                 string tweakFile = File.ReadAllText(TweakFilePath);
                 settingsUI.AddTweak(tweakFile);
             }
 
             catch (Exception ex)
             {
+                SharedRoutines.RaiseErrorMessage("Invalid tweak", "The tweak file could not be read: " + ex.Message);
                 if (Convert.ToBoolean(ConfigurationManager.AppSettings["Debug"]))
                 {
                     Logger.Logger.Error("Failed to AddTweak", ex, MethodBase.GetCurrentMethod().DeclaringType);

@@ -68,8 +68,8 @@ namespace SneakVault.BusinessLogic.CustomTweaks
         }
 
         /// <summary>
-        /// StringWriter reports UTF-16, so the XML declaration says utf-16. On failure this returns
-        /// whatever was written so far, possibly an empty string.
+        /// StringWriter reports UTF-16, so the XML declaration says utf-16. Returns null on failure,
+        /// not the part written so far.
         /// </summary>
         public string ToXml()
         {
@@ -84,6 +84,7 @@ namespace SneakVault.BusinessLogic.CustomTweaks
             {
                 if (Convert.ToBoolean(ConfigurationManager.AppSettings["Debug"]) == true)
                     Logger.Logger.Error("Failed to serialize custom tweak", ex, MethodBase.GetCurrentMethod().DeclaringType);
+                return null;
             }
             return sb.ToString();
         }

@@ -10,12 +10,12 @@ namespace SneakVault.UI.Settigns
     public partial class ExtenstionsEditor : UserControl
     {
         /// <summary>
-        /// Handlers get the whole current list, not only the changed item. Raising the event needs
-        /// a subscriber.
+        /// Handlers get the whole current list, not only the changed item. With no subscribers,
+        /// nothing happens.
         /// </summary>
         public event ExstensionsChangedEventHandler ExstensionsChangedEvent;
         public delegate void ExstensionsChangedEventHandler(string[] CurrentList);
-        private void FireExstensionsChangedEvent(string[] CurrentList) { ExstensionsChangedEvent(CurrentList); }
+        private void FireExstensionsChangedEvent(string[] CurrentList) { if (ExstensionsChangedEvent != null) ExstensionsChangedEvent(CurrentList); }
 
         public ExtenstionsEditor()
         {
