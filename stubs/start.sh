@@ -5,7 +5,7 @@
 set -euo pipefail
 root="$(cd "$(dirname "$0")/.." && pwd)"
 port="${SEARCH_PORT:-8089}"
-bin="$root/002_SneakVault/bin/Debug/net48"
+bin="$root/SneakVault/bin/Debug/net48"
 mono "$root/stubs/SearchEngine/bin/Debug/net48/SearchEngine.exe" "$port" &
 engine=$!
 trap 'kill $engine 2>/dev/null' EXIT
