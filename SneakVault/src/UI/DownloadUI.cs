@@ -110,7 +110,7 @@ namespace SneakVault.UI
         {
           // Status is stored as the enum name text. The clear actions compare against these same
           // names, so every status cell must be written from Status.
-          currentLine.Cells[(int)ColumnNames.Status].Text = "" + Status.Failed;
+          currentLine.Cells[ColumnNames.Status].Text = "" + Status.Failed;
         }                
       }
 
@@ -169,17 +169,17 @@ namespace SneakVault.UI
         {
           DownloadInfo downloadInfo = (DownloadInfo)e.UserState;
           var currentLine = downloadInfo.Line;
-          currentLine.Cells[(int)ColumnNames.Progress].Data = e.ProgressPercentage;
-          currentLine.Cells[(int)ColumnNames.Status].Text = "" + Status.Downloading;
+          currentLine.Cells[ColumnNames.Progress].Data = e.ProgressPercentage;
+          currentLine.Cells[ColumnNames.Status].Text = "" + Status.Downloading;
           // The counts are bytes and time since the previous measurement for this download.
-          var diffBytes = (e.BytesReceived - ((DownloadInfo)e.UserState).LastBytesRecieved);
-          var diffTime = (DateTime.Now - ((DownloadInfo)e.UserState).LastMeasure);
+          var diffBytes = (e.BytesReceived - downloadInfo.LastBytesRecieved);
+          var diffTime = (DateTime.Now - downloadInfo.LastMeasure);
           downloadInfo.LastMeasure = DateTime.Now;
           downloadInfo.LastBytesRecieved = e.BytesReceived;
           // For example, 51200 bytes in 0.5 s gives 102400 B/s, and 102400 / 1024 shows "100 Kb".
-          currentLine.Cells[(int)ColumnNames.Kbps].Text = "" + Math.Round((diffBytes / diffTime.TotalSeconds) / 1024, 1) + " Kb";
+          currentLine.Cells[ColumnNames.Kbps].Text = "" + Math.Round((diffBytes / diffTime.TotalSeconds) / 1024, 1) + " Kb";
           // For example, 5242880 bytes / 1048576 shows "5 Mb".
-          currentLine.Cells[(int)ColumnNames.FileSize].Text = "" + Math.Round(((double)e.TotalBytesToReceive) / (1024 * 1024), 1) + " Mb";
+          currentLine.Cells[ColumnNames.FileSize].Text = "" + Math.Round(((double)e.TotalBytesToReceive) / (1024 * 1024), 1) + " Mb";
         }
         catch (Exception ex)
         {
@@ -205,11 +205,11 @@ namespace SneakVault.UI
           // A download cancelled through the abort action, or ended by an error, is shown as Failed.
           if (e.Cancelled || e.Error != null)
           {
-            currentLine.Cells[(int)ColumnNames.Status].Text = "" + Status.Failed;
+            currentLine.Cells[ColumnNames.Status].Text = "" + Status.Failed;
           }
           else
           {
-            currentLine.Cells[(int)ColumnNames.Status].Text = "" + Status.Completed;
+            currentLine.Cells[ColumnNames.Status].Text = "" + Status.Completed;
           }
         }
         catch (Exception ex)
@@ -263,7 +263,7 @@ namespace SneakVault.UI
               Row select = tableModel1.Rows[i];
               // Only Completed or Failed rows are cleared. Rows that are Connecting or Downloading
               // stay even when selected.
-              if (select.Cells[(int)ColumnNames.Status].Text == "" + Status.Completed || select.Cells[(int)ColumnNames.Status].Text == "" + Status.Failed)
+              if (select.Cells[ColumnNames.Status].Text == "" + Status.Completed || select.Cells[ColumnNames.Status].Text == "" + Status.Failed)
               {
                 selectedItems.Add(select);
               }
@@ -293,7 +293,7 @@ namespace SneakVault.UI
           ArrayList deleteList = new ArrayList();
           foreach (Row dataRow in tableModel1.Rows)
           {
-            if (dataRow.Cells[(int)ColumnNames.Status].Text == "" + Status.Completed || dataRow.Cells[(int)ColumnNames.Status].Text == "" + Status.Failed)
+            if (dataRow.Cells[ColumnNames.Status].Text == "" + Status.Completed || dataRow.Cells[ColumnNames.Status].Text == "" + Status.Failed)
             {
               deleteList.Add(dataRow);
             }
@@ -329,7 +329,7 @@ namespace SneakVault.UI
           {
               // Only the first selected row is browsed.
               Row select = tableModel1.Rows[items[0]];
-              Uri uri = (Uri)select.Cells[(int)ColumnNames.WebLocation].Data;
+              Uri uri = (Uri)select.Cells[ColumnNames.WebLocation].Data;
               if (uri != null)
               {
                 // Only the last segment is cut, even when its text occurs earlier in the address.
