@@ -227,7 +227,7 @@ namespace SneakVault.UI
                 string description = "A tweak search for Sneak Vault";
                 // Both the executable path and %1 are quoted so paths with spaces arrive as one
                 // argument each.
-                string openCommand = string.Format("\"{0}\" \"%1\"",Assembly.GetExecutingAssembly().Location);
+                string openCommand = string.Format("\"{0}\" \"%1\"",executable);
 
                 BrendanGrant.Helpers.FileAssociation.FileAssociationInfo fileAssociationInfo =   new BrendanGrant.Helpers.FileAssociation.FileAssociationInfo(".sneak");
 
@@ -245,7 +245,7 @@ namespace SneakVault.UI
                     //Content type care...
                     if (fileAssociationInfo.ContentType.Equals(contentType)==false)
                     {
-                        fileAssociationInfo.ContentType = "application/sneak";
+                        fileAssociationInfo.ContentType = contentType;
                     }
 
                     //Execuatble file care...
