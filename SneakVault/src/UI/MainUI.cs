@@ -95,7 +95,7 @@ namespace SneakVault.UI
                 // so paint errors are then swallowed without a log.
                 if (mBackGroundImage == null)
                 {
-                    mBackGroundImage = FixedSize4(Resources.bg1, ClientRectangle.Width, ClientRectangle.Height); ;
+                    mBackGroundImage = FixedSize(Resources.bg1, ClientRectangle.Width, ClientRectangle.Height);
                 }
                 e.Graphics.DrawImage(
                             mBackGroundImage,
@@ -117,7 +117,7 @@ namespace SneakVault.UI
             // first.
             if (mBackGroundImage != null)
                 mBackGroundImage.Dispose();
-            mBackGroundImage = FixedSize4(Resources.bg1, ClientRectangle.Width, ClientRectangle.Height);
+            mBackGroundImage = FixedSize(Resources.bg1, ClientRectangle.Width, ClientRectangle.Height);
         }
 
 
@@ -135,7 +135,7 @@ namespace SneakVault.UI
         /// a 668 by 431 client area gets a 668 by 431 bitmap. Returns null if the bitmap cannot be
         /// created.
         /// </summary>
-        private System.Drawing.Image FixedSize4(System.Drawing.Image imgPhoto, int Width, int Height)
+        private System.Drawing.Image FixedSize(System.Drawing.Image imgPhoto, int Width, int Height)
         {
             Bitmap bm_dest = null;
 
@@ -164,7 +164,7 @@ namespace SneakVault.UI
             {
                 if (Convert.ToBoolean(ConfigurationManager.AppSettings["Debug"]))
                 {
-                    Logger.Logger.Error("Failed to FixedSize4", ex, MethodBase.GetCurrentMethod().DeclaringType);
+                    Logger.Logger.Error("Failed to FixedSize", ex, MethodBase.GetCurrentMethod().DeclaringType);
                 }
             }
 
