@@ -146,11 +146,8 @@ namespace LiveUpdate
       // Appending the current ticks as a query string makes every request unique, so a cached
       // manifest list is not returned.
       uriLocation = uriLocation + "?" + DateTime.Now.Ticks.ToString();
-      
-      Manifest[] manifests = null;
-      manifests = mUpdater.CheckForUpdates(new Uri(uriLocation));
 
-      return manifests;
+      return mUpdater.CheckForUpdates(new Uri(uriLocation));
     }
 
     private void CheckAndUpdate(object state)

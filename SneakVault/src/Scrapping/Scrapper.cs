@@ -60,8 +60,7 @@ namespace SneakVault.Scrapping
 
                             if (!tmpUri.IsAbsoluteUri)
                             {
-                                Uri goodUri = new Uri(uri, tmpUri);
-                                tmpUri = goodUri;
+                                tmpUri = new Uri(uri, tmpUri);
                             }
                         }
                         catch
