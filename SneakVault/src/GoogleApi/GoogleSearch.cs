@@ -1,6 +1,4 @@
 using System;
-using System.Windows.Forms;
-using System.Security.Cryptography;
 namespace SneakVault.GoogleApi
 {
 	   public abstract class GoogleSearch 

@@ -1,8 +1,6 @@
 using System;
 using SneakVault.google;
 using System.Collections;
-using System.Windows.Forms;
-using System.Security.Cryptography;
 namespace SneakVault.GoogleApi
 {
 	public class GoogleSearchApi : GoogleSearch

@@ -1,5 +1,3 @@
-using System.Web.Services;
-
 namespace SneakVault.Util
 {
     /// <summary>
