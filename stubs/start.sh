@@ -11,6 +11,9 @@ engine=$!
 trap 'kill $engine 2>/dev/null' EXIT
 sed -i "s|key=\"GoogleSearchAddress\" value=\"[^\"]*\"|key=\"GoogleSearchAddress\" value=\"http://127.0.0.1:$port/search\"|" "$bin/SneakVault.exe.config"
 export MONO_IOMAP=all
+# Mono's X input method code can crash when a second thread opens a window, as the live update
+# message does; typing works without it.
+export MONO_WINFORMS_XIM_STYLE=disabled
 if [ -n "${DISPLAY:-}" ]; then
     mono "$bin/SneakVault.exe" "$@"
 else

@@ -4,6 +4,9 @@ set -euo pipefail
 cd "$(dirname "$0")/.."
 dotnet build SneakVault.sln -nologo -v q
 export MONO_IOMAP=all
+# Mono's X input method code can crash when a second thread opens a window, as the live update
+# message does; typing works without it.
+export MONO_WINFORMS_XIM_STYLE=disabled
 bin=tests/SneakVault.Tests/bin/Debug/net48
 log=$(mktemp)
 xvfb-run -a mono "$bin/xunit.console.exe" "$bin/SneakVault.Tests.dll" -noappdomain -parallel none | tee "$log"
